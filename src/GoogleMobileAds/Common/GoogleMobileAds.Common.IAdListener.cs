@@ -1,0 +1,20 @@
+namespace GoogleMobileAds.Common
+{
+    /// <summary>
+    /// Raises ad lifecycle events; only FireAdFailedToLoad carries data, the failure message.
+    /// </summary>
+    internal interface IAdListener
+    {
+        void FireAdLoaded();
+
+        void FireAdFailedToLoad(string message);
+
+        void FireAdOpened();
+
+        void FireAdClosing();
+
+        void FireAdClosed();
+
+        void FireAdLeftApplication();
+    }
+}
