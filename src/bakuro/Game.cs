@@ -235,6 +235,7 @@ public class Game : MonoBehaviour, GameClient.Callback, Inventory.Callback {
   }
   // -------------------------------------------------------------
   private void _onFailed(GameClient gameclient) {
+    Model.instance.cells.Clear();
 #if LARGE_SCREEN
     Application.LoadLevel("NetworkErrorLargeScreen");
 #else
@@ -362,6 +363,7 @@ public class Game : MonoBehaviour, GameClient.Callback, Inventory.Callback {
     }
     catch(Exception e) {
       Debug.Log(e);
+      Model.instance.cells.Clear();
 #if LARGE_SCREEN
       Application.LoadLevel("NetworkErrorLargeScreen");
 #else
@@ -371,6 +373,7 @@ public class Game : MonoBehaviour, GameClient.Callback, Inventory.Callback {
   }
   // -------------------------------------------------------------
   public void onFailed(Inventory _inventory) {
+    Model.instance.cells.Clear();
 #if LARGE_SCREEN
     Application.LoadLevel("NetworkErrorLargeScreen");
 #else

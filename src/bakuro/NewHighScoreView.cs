@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using norletia.unity.x;
-using norletia.unity.GFX;
 using norletia.unity.sessionm;
 using norletia.unity.facebook;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using norletia.unity.x;
-using norletia.unity.GFX;
 using norletia.unity.sessionm;
 
 namespace norletia.unity.bakuro

@@ -63,7 +63,7 @@ namespace norletia.unity.morejargon
 			_MoreRateThis();
 		}
 
-		public void MoreNorletia() {
+		public void onMoreNorletia() {
 			Application.OpenURL("http://www.studio.example");
 		}
 
