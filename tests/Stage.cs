@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using Microsoft.AspNetCore.Builder;
 using UnityEngine;
 using Xunit;
@@ -15,12 +16,14 @@ static class Stage
 {
 	public const float Frame = 1f / 30;
 	public static readonly List<string> Log = new List<string>();
-	static readonly WebApplication server;
+	static WebApplication server;
+	static string address;
 
 	static Stage()
 	{
 		server = GameServer.Start(0);
-		Environment.SetEnvironmentVariable("http_proxy", server.Urls.First());
+		address = server.Urls.First();
+		Environment.SetEnvironmentVariable("http_proxy", address);
 		Environment.SetEnvironmentVariable("no_proxy", null);
 		Environment.SetEnvironmentVariable("NO_PROXY", null);
 		Scenes.Register();
@@ -30,7 +33,7 @@ static class Stage
 	}
 
 	/// <summary>A fresh start of the player in a scene, with new PlayerPrefs.</summary>
-	public static void Start(string scene = "Home", NetworkReachability reachability = NetworkReachability.ReachableViaLocalAreaNetwork)
+	public static void Start(string scene = "Home", NetworkReachability reachability = NetworkReachability.ReachableViaLocalAreaNetwork, int frames = 2)
 	{
 		Host.Reset();
 		Log.Clear();
@@ -44,9 +47,24 @@ static class Stage
 		model.leaderboard = null;
 		model.subject = null;
 		model.soundOn = model.musicOn = true;
+		model.playing = model.fallingTiles = false;
 		FB.Logout();
 		Application.LoadLevel(scene);
-		Run(2 * Frame);
+		Run(frames * Frame);
+	}
+
+	/// <summary>Runs the action while the game's server is down.</summary>
+	public static void ServerDown(Action action)
+	{
+		server.StopAsync().Wait();
+		try { action(); }
+		finally { server = GameServer.Start(new Uri(address).Port); }
+	}
+
+	/// <summary>Asks the game's server directly, as the game would.</summary>
+	public static string Ask(string path)
+	{
+		using (var http = new HttpClient()) return http.GetStringAsync(address + path).Result;
 	}
 
 	/// <summary>From Home into a level, until its game is on; setup runs once the level's scene is made.</summary>
@@ -119,12 +137,13 @@ static class Stage
 		Until(() => Model.instance.playing);
 	}
 
-	/// <summary>Matches every pair left, until the game is over.</summary>
+	/// <summary>Matches every pair left, until the game is over: the keys first, so no padlock locks the board,
+	/// and the Demon last, as it would bring every tile back.</summary>
 	public static void Clear()
 	{
 		while (Model.instance.cells.Any(c => !c.isExposed()))
 		{
-			Cell first = Model.instance.cells.First(c => !c.isExposed());
+			Cell first = Model.instance.cells.Where(c => !c.isExposed()).OrderBy(c => Icon(c) == "Keys" ? 0 : Icon(c) == "Demon" ? 2 : 1).First();
 			Turn(first, Model.instance.cells.First(c => c != first && !c.isExposed() && Icon(c) == Icon(first)));
 		}
 	}

@@ -1,6 +1,6 @@
 // Stand-in for the Amazon mobile ads banner plug-in (an ad service, not rebuilt): a load answers its
 // listener on the next frame, loaded while Application.internetReachability says reachable and failed
-// otherwise.
+// otherwise. What it does shows in the log.
 using UnityEngine;
 
 namespace norletia.unity.x.amazonads
@@ -14,9 +14,6 @@ namespace norletia.unity.x.amazonads
 
 		readonly IAmazonAdListener listener;
 
-		/// <summary>Whether the banner shows now.</summary>
-		public bool visible { get; private set; }
-
 		public AmazonBanner(string appKey, bool testing, int position, IAmazonAdListener listener)
 		{
 			this.listener = listener;
@@ -26,6 +23,7 @@ namespace norletia.unity.x.amazonads
 
 		public void Load()
 		{
+			Debug.Log("Amazon banner load");
 			Host.Later(() =>
 			{
 				if (Application.internetReachability != NetworkReachability.NotReachable) listener.AdLoaded();
@@ -33,8 +31,8 @@ namespace norletia.unity.x.amazonads
 			});
 		}
 
-		public void Show() { visible = true; }
+		public void Show() { Debug.Log("Amazon banner shown"); }
 
-		public void Hide() { visible = false; }
+		public void Hide() { Debug.Log("Amazon banner hidden"); }
 	}
 }

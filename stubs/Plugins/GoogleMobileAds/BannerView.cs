@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads plug-in's banner (an ad service, not rebuilt): a load answers on the
-// next frame, loaded while Application.internetReachability says reachable and failed otherwise.
+// next frame, loaded while Application.internetReachability says reachable and failed otherwise. What it
+// does shows in the log.
 using System;
 using UnityEngine;
 
@@ -38,13 +39,11 @@ namespace GoogleMobileAds.Api
 		public event EventHandler<EventArgs> AdClosed;
 #pragma warning restore 67
 
-		/// <summary>Whether the banner shows now.</summary>
-		public bool visible { get; private set; }
-
 		public BannerView(string adUnitId, AdSize adSize, AdPosition position) { }
 
 		public void LoadAd(AdRequest request)
 		{
+			Debug.Log("AdMob banner load");
 			Host.Later(() =>
 			{
 				if (Application.internetReachability != NetworkReachability.NotReachable) { if (AdLoaded != null) AdLoaded(this, EventArgs.Empty); }
@@ -52,8 +51,8 @@ namespace GoogleMobileAds.Api
 			});
 		}
 
-		public void Show() { visible = true; }
+		public void Show() { Debug.Log("AdMob banner shown"); }
 
-		public void Hide() { visible = false; }
+		public void Hide() { Debug.Log("AdMob banner hidden"); }
 	}
 }
