@@ -126,6 +126,7 @@ public class ScoreTests
 		Clear();
 		string score = Find("score").GetComponent<TextMesh>().text;
 		Click("ScoreShare");
+		Run(2 * Frame);
 		Assert.True(FB.IsLoggedIn);
 		Assert.Contains(FB.posts, p => p.Contains("I got a score of " + score));
 		Assert.True(Find("FBSuccessDialog").activeSelf);

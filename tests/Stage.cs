@@ -16,6 +16,7 @@ static class Stage
 {
 	public const float Frame = 1f / 30;
 	public static readonly List<string> Log = new List<string>();
+	public static string Prefs;
 	static WebApplication server;
 	static string address;
 
@@ -41,7 +42,8 @@ static class Stage
 		Host.javaStatics.Clear();
 		Caching.CleanCache();
 		UnityEngine.Random.seed = 7;
-		PlayerPrefs.Load(Path.Combine(Path.GetTempPath(), "bakuro-test-" + Guid.NewGuid() + ".json"));
+		Prefs = Path.Combine(Path.GetTempPath(), "bakuro-test-" + Guid.NewGuid() + ".json");
+		PlayerPrefs.Load(Prefs);
 		Model model = Model.instance;
 		model.cells.Clear();
 		model.leaderboard = null;

@@ -1,6 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (a sign-in service, not rebuilt): Login signs in a local test
 // account; API answers the /me queries with its name, friends and invitable friends; feed and photo
-// posts are recorded and succeed while logged in, and fail when not. Nothing leaves this machine.
+// posts are recorded and succeed while logged in, and fail when not. Answers come on the next frame, as
+// the service's would; nothing leaves this machine.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -135,6 +136,7 @@ public sealed class FB
 
 	static void Answer(FacebookDelegate callback, object body, string error)
 	{
-		if (callback != null) callback(new FBResult(body == null ? string.Empty : JsonSerializer.Serialize(body), error));
+		var result = new FBResult(body == null ? string.Empty : JsonSerializer.Serialize(body), error);
+		if (callback != null) Host.Later(() => callback(result));
 	}
 }
