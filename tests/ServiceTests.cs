@@ -13,14 +13,14 @@ public class ServiceTests : IAPManager.Listener, IAPManager.RestoreListener, FBM
 {
 	readonly List<string> heard = new List<string>();
 
-	public void onPurchaseSuccess(string productid, string receipt) { heard.Add("paid " + productid); }
-	public void onPurchaseCancel(string productid) { heard.Add("cancel " + productid); }
-	public void onPurchaseFail(string productid, string error) { heard.Add("fail " + productid + " " + error); }
-	public void onTransactionsRestored(bool success) { heard.Add("restored " + success); }
-	public void FBLoginComplete() { heard.Add("login"); }
-	public void FBFriendsComplete() { heard.Add("friends"); }
-	public void FBShareSuccess() { heard.Add("shared"); }
-	public void FBShareFail() { heard.Add("share failed"); }
+	void IAPManager.Listener.onPurchaseSuccess(string productid, string receipt) { heard.Add("paid " + productid); }
+	void IAPManager.Listener.onPurchaseCancel(string productid) { heard.Add("cancel " + productid); }
+	void IAPManager.Listener.onPurchaseFail(string productid, string error) { heard.Add("fail " + productid + " " + error); }
+	void IAPManager.RestoreListener.onTransactionsRestored(bool success) { heard.Add("restored " + success); }
+	void FBManager.FBLoginListener.FBLoginComplete() { heard.Add("login"); }
+	void FBManager.FBLoginListener.FBFriendsComplete() { heard.Add("friends"); }
+	void FBManager.FBShareListener.FBShareSuccess() { heard.Add("shared"); }
+	void FBManager.FBShareListener.FBShareFail() { heard.Add("share failed"); }
 
 	[Fact]
 	public void MoreGamesListsTheStudiosOtherGamesAndOpensTheirStoreLinks()
