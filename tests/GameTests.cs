@@ -13,6 +13,8 @@ public class GameTests
 
 	static int Clones(string prefab) { return Host.Scene().Count(go => go.name == prefab + "(Clone)"); }
 
+	static int Effects() { return Host.Scene().Count(go => go.name.EndsWith("(Clone)") && go.name != "flash(Clone)"); }
+
 	[Fact]
 	public void AGameDealsAServedPackInPairsSpinsTheBoardAndStartsTheTimer()
 	{
@@ -215,10 +217,10 @@ public class GameTests
 	{
 		Play();
 		while (Model.instance.cells.Count(c => !c.isExposed()) > 2) Turn(Pair()[0], Pair()[1]);
-		int sparkles = Clones("white");
-		Assert.True(sparkles > 0);
+		int effects = Effects();
+		Assert.True(Clones("white") > 0);
 		Clear();
-		Assert.Equal(sparkles, Clones("white"));
+		Assert.Equal(effects, Effects());
 		Assert.Equal(1, Clones("flash"));
 	}
 
