@@ -41,8 +41,6 @@ namespace UnityEngine
     {
         public static void Log(object message) { Host.Emit(message == null ? "Null" : message.ToString(), string.Empty, LogType.Log); }
 
-        public static void LogWarning(object message) { Host.Emit("" + message, string.Empty, LogType.Warning); }
-
         public static void LogError(object message) { Host.Emit("" + message, string.Empty, LogType.Error); }
 
         public static void LogException(Exception e) { Host.Emit(e.GetType().Name + ": " + e.Message, e.StackTrace, LogType.Exception); }
@@ -86,16 +84,12 @@ namespace UnityEngine
         /// <summary>Both ends are inclusive.</summary>
         public static float Range(float min, float max) { return min + (float)(source.Next(0, 1 << 24) / (double)((1 << 24) - 1)) * (max - min); }
 
-        public static float value { get { return Range(0f, 1f); } }
     }
 
     public static class Mathf
     {
         public static float Floor(float f) { return (float)Math.Floor(f); }
 
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-
-        public static float Clamp01(float f) { return f < 0 ? 0 : f > 1 ? 1 : f; }
     }
 
     public static class Input
@@ -112,8 +106,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
-
         public Vector2 position { get; set; }
 
         public TouchPhase phase { get; set; }
@@ -129,8 +121,6 @@ namespace UnityEngine
         public bool done { get; private set; }
 
         public bool wasCanceled { get; private set; }
-
-        public bool active { get { return open == this; } }
 
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType type = TouchScreenKeyboardType.Default)
         {
@@ -231,7 +221,7 @@ namespace UnityEngine
 
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     [Flags]
     public enum RigidbodyConstraints

@@ -172,8 +172,6 @@ namespace UnityEngine
             if (controller.transitions.TryGetValue(id, out string target)) Play(StringToHash(target));
         }
 
-        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
-
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0)
         {
             state = stateNameHash;

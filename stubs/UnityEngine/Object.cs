@@ -63,8 +63,6 @@ namespace UnityEngine
 
         public Transform transform { get; }
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, false) { }
 
         internal GameObject(string name, bool asset)
@@ -119,8 +117,6 @@ namespace UnityEngine
             if (!Host.Send(this, method, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + method + " has no receiver!");
         }
-
-        public void SendMessage(string method, SendMessageOptions options) { SendMessage(method, null, options); }
 
         public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
@@ -196,8 +192,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount { get { return children.Count; } }
-
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
 
@@ -230,13 +224,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
 
-        public void StopAllCoroutines() { Host.StopCoroutines(this); }
-
         public void Invoke(string method, float time) { Host.invokes.Add(new Host.Invocation(this, method, Time.time + time)); }
-
-        public void CancelInvoke() { Host.invokes.RemoveAll(i => i.owner == (object)this); }
-
-        public bool IsInvoking(string method) { return Host.invokes.Any(i => i.owner == (object)this && i.method == method); }
     }
 
     public class ScriptableObject : Object
