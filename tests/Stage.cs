@@ -24,6 +24,7 @@ static class Stage
 	{
 		server = GameServer.Start(0);
 		address = server.Urls.First();
+		AppDomain.CurrentDomain.ProcessExit += (sender, e) => server.StopAsync().Wait();
 		Environment.SetEnvironmentVariable("http_proxy", address);
 		Environment.SetEnvironmentVariable("no_proxy", null);
 		Environment.SetEnvironmentVariable("NO_PROXY", null);

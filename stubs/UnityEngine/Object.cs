@@ -112,9 +112,10 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() where T : class { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
 
+        /// <summary>Inactive objects get no messages.</summary>
         public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
-            if (!Host.Send(this, method, value) && options == SendMessageOptions.RequireReceiver)
+            if (!(activeInHierarchy && Host.Send(this, method, value)) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + method + " has no receiver!");
         }
 
