@@ -146,9 +146,9 @@ namespace UnityEngine
                 catch (Exception e) { Debug.LogException(e); }
 
             foreach (MonoBehaviour mb in Running())
-                if (!mb.started && mb.awoken && mb.enabled) { mb.started = true; Call(mb, "Start", null); }
+                if (!mb.started && mb.awoken && mb.enabled && !mb.destroyed) { mb.started = true; Call(mb, "Start", null); }
             foreach (MonoBehaviour mb in Running())
-                if (mb.started && mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, "Update", null);
+                if (mb.started && mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy) Call(mb, "Update", null);
 
             foreach (Invocation i in invokes.Where(i => i.time <= Time.time).OrderBy(i => i.time).ToArray())
             {
