@@ -13,7 +13,7 @@ public static class Extensions
 		if (items == null) return;
 					
 		for (int l = items.Count - 1, i = 0; i <= l; i++) {
-			int r = UnityEngine.Random.Range(0, l);
+			int r = UnityEngine.Random.Range(i, l + 1);
 			T tmp = items[i];
 			items[i] = items[r];
 			items[r] = tmp;
@@ -29,7 +29,7 @@ public static class Extensions
 		if (items == null) return;
 					
 		for (int l = items.Length - 1, i = 0; i <= l; i++) {
-			int r = UnityEngine.Random.Range(0, l);
+			int r = UnityEngine.Random.Range(i, l + 1);
 			T tmp = items[i];
 			items[i] = items[r];
 			items[r] = tmp;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -57,6 +58,8 @@ public class GameTests
 	public void AMatchedGravityPairMakesTheTilesFall()
 	{
 		Play(setup: AllWildcards);
+		Cell[] demon = Wild("Demon");
+		Turn(demon[0], demon[1]);
 		Cell[] gravity = Wild("Gravity");
 		Turn(gravity[0], gravity[1]);
 		Assert.True(Model.instance.fallingTiles);
@@ -96,8 +99,10 @@ public class GameTests
 	{
 		Play(setup: AllWildcards);
 		Cell[] popcorn = Wild("Popcorn");
+		UnityEngine.Random.seed = 1; // a draw that picks both tiles of one pair
 		Turn(popcorn[0], popcorn[1]);
 		Assert.True(Played("burp"));
+		Assert.Equal(Model.instance.cells.Count(c => c.isExposed()) - 2, Log.Count(l => l == "♪ pop"));
 		Assert.All(Model.instance.cells.GroupBy(Icon), pair => Assert.Equal(pair.First().isExposed(), pair.Last().isExposed()));
 		Assert.True(Model.instance.cells.Count(c => c.isExposed()) > 2);
 	}
@@ -159,6 +164,8 @@ public class GameTests
 			}
 			Assert.Equal(!falling, dealt);
 		}
+		List<Cell> pair = Pair().ToList();
+		for (int deal = 0; deal < 40; deal++) Wildcards.instance.pick(pair);
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -22,8 +23,16 @@ public class HomeTests
 		Assert.Null(Host.Find("L1Easy"));
 
 		Log.Clear();
-		Application.LoadLevel("Home");
-		Run(1.5f);
+		string skus = Path.Combine(Application.streamingAssetsPath, "skus.json");
+		string served = File.ReadAllText(skus);
+		File.WriteAllText(skus, "{ \"items\": { \"items\": [ { \"id\": 4, \"productid\": \"sheet04\" } ] } }");
+		try
+		{
+			Application.LoadLevel("Home");
+			Run(1.5f);
+		}
+		finally { File.WriteAllText(skus, served); }
+		Assert.Equal(new[] { "sheet02", "sheet03" }, SKUManager.instance.allSKUs("pack").Select(s => s.productid));
 		Assert.DoesNotContain(Log, l => l.Contains("fresh_install"));
 		Host.PressKey(KeyCode.Escape);
 		Run(Frame);

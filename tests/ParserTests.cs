@@ -84,6 +84,8 @@ public class ParserTests : Inventory.Callback
 		items.shuffle();
 		Assert.Equal(Enumerable.Range(0, 20), items.OrderBy(i => i));
 		Assert.NotEqual(Enumerable.Range(0, 20), items);
+		Assert.Contains(Enumerable.Range(0, 20).Select(n => { var two = new List<int> { 0, 1 }; two.shuffle(); return two[0]; }), first => first == 0);
+		Assert.Contains(Enumerable.Range(0, 20).Select(n => { var two = new[] { 0, 1 }; two.shuffle(); return two[0]; }), first => first == 0);
 		Assert.Equal("http://service.example/", Bakuro.service(false));
 		Assert.Equal(Application.streamingAssetsPath + "/", Bakuro.service(true));
 		Assert.Equal("http://service.example/storage/v1/bundle?bucket=game-flipout-android&object=", Bakuro.bundle(false));

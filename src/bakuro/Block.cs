@@ -70,7 +70,7 @@ public class Block : MonoBehaviour
 
     /// <summary>
     /// Returns the block to its start position with gravity on, leaving it free to move only along
-    /// y.
+    /// y. The removed flag is cleared either way, so a later configure leaves the block in play.
     /// </summary>
     private void _revert () {
         if(Model.instance.fallingTiles) {
@@ -82,6 +82,7 @@ public class Block : MonoBehaviour
                                               RigidbodyConstraints.FreezePositionX |
                                               RigidbodyConstraints.FreezePositionZ;
         }
+        removed = false;
     }
 
     /// <summary>

@@ -124,9 +124,9 @@ public class Cell : MonoBehaviour
     /// </summary>
     public void _setLocked (bool _locked) {
         this.locked = _locked;
+        var deco = getDecoration();
         ((SpriteRenderer)decoration.renderer).sprite = locked ? lockSprite : null;
         if(!locked) { // needed for re-randomization button
-            var deco = getDecoration();
             if(deco == Wildcards.instance.padlock) { _setDecorated(null); }
         }
     }

@@ -138,6 +138,10 @@ namespace norletia.unity.bakuro
 		void _ToggleAllTime() {
 			alltime = !alltime;
 			setSprites();
+			// A request still out belongs to the other tab, so it is dropped; that tab fetches again
+			// when it is shown.
+			StopAllCoroutines();
+			spinner.SetActive(false);
 			// Offline, only the tab sprites change and the board keeps what it showed.
 			if (Application.internetReachability != NetworkReachability.NotReachable) {
 				fetch();
@@ -171,13 +175,15 @@ namespace norletia.unity.bakuro
 					JSONObject jsonobject = new JSONObject(json);
 					leaderboard = LeaderBoard.parse(jsonobject);
 				}
-				catch (UnityException e) {
+				catch (Exception e) {
 					Debug.Log (e);
+					spinner.SetActive(false);
 					yield break;
 				}
 				
 			}
 			else {
+				spinner.SetActive(false);
 				yield break;
 			}
 

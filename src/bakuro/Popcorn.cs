@@ -68,18 +68,24 @@ namespace norletia.unity.bakuro
                 // find matches
                 foreach (Cell popThis in popCells)
                 {
+                    // A tile already pushed, as another selected tile's match, is not pushed again.
+                    if (stack.Contains(popThis))
+                    {
+                        continue;
+                    }
+
                     foreach (Cell testFor in cells)
                     {
                         
-                        if (testFor.Equals(popThis))
+                        if (testFor.Equals(popThis) || stack.Contains(testFor))
                         {
                             continue;
                         }
 
                         if (MatchMaker.isMatch(popThis, testFor))
                         {
-                            // Only the first match found for each selected tile is pushed,
-                            // together with that tile.
+                            // Only the first match not yet pushed is pushed for each selected
+                            // tile, together with that tile.
                             stack.Push(popThis);
                             stack.Push(testFor);
                             break;

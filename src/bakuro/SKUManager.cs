@@ -93,15 +93,13 @@ namespace norletia.unity.bakuro {
 					Debug.Log(ex);
 				}
 			}
+			www.Dispose();
 		}
 
 		private void _parse(string json) {
 			try {
 				JSONObject jo = new JSONObject(json);
 				JSONObject items = jo.GetField("items");
-
-				// reset list
-				allSkus.Clear();
 
 				List<SKU> tmpSkus = new List<SKU>();
 				// The payload nests the array as items.items.
@@ -111,7 +109,8 @@ namespace norletia.unity.bakuro {
 					tmpSkus.Add(sku);
 				}
 
-				// update static list
+				// reset and update static list, only once every SKU has parsed
+				allSkus.Clear();
 				allSkus.AddRange(tmpSkus);
 			} finally {
 			}

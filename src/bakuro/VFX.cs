@@ -55,7 +55,7 @@ namespace norletia.unity.bakuro
 				return;
 			}
 			
-			Quaternion rotation = new Quaternion(0, 0, 0, 0);
+			Quaternion rotation = Quaternion.identity;
 			
 			// The clone is neither parented nor kept, so nothing here removes it later.
 			Instantiate(gameobject, position, rotation);

@@ -123,8 +123,8 @@ namespace norletia.unity.bakuro
         }
 
         /// <summary>
-        /// Tries every wildcard once, in list order. Each one consumes its turn even when no pair
-        /// is found.
+        /// Tries every wildcard once, in list order, until no cell is left. Each one consumes its
+        /// turn even when no pair is found.
         /// </summary>
         private void pickDebugAll(List<Cell> cells)
         {
@@ -137,10 +137,10 @@ namespace norletia.unity.bakuro
             wlddup.AddRange(wildcards);
             
             // iterate over all wildcards
-            while(wlddup.Count > 0)
+            while(wlddup.Count > 0 && cddup.Count > 0)
             {
                 // ran is 1..(10n-1) and the modulo maps it to 0..n-1; with n = 3, ran 7 gives
-                // index 1. The list must not be empty.
+                // index 1. The loop ends once the list is empty.
                 int ran = UnityEngine.Random.Range(1, cddup.Count * 10);
                 int idx = ran % cddup.Count;
                 Cell myself = cddup[idx];
@@ -211,8 +211,8 @@ namespace norletia.unity.bakuro
             // Cleared first, so a padlock from an earlier pick does not carry over.
             setpadlock = false;
 
-            // get until done
-            while (wlddup.Count > 0)
+            // get until done, or until no cell is left for a pair
+            while (wlddup.Count > 0 && cddup.Count > 0)
             {
                 int ran = UnityEngine.Random.Range(1, cddup.Count * 10);
                 int idx = ran % cddup.Count;
@@ -243,7 +243,7 @@ namespace norletia.unity.bakuro
                     (matching.icon.renderer as SpriteRenderer).sprite = sprite;
                 }
 
-                // Set whenever keys was drawn, even when no pair was found for it.
+                // Set whenever keys gets its turn, even when no pair was found for it.
                 if (wlddup[0] == keys)
                 {
                     setpadlock = true;

@@ -27,8 +27,12 @@ namespace norletia.unity.facebook
 
 			friendname.text = friend.friendname;
 
+			// A download still out is for the friend this entry showed before.
+			StopAllCoroutines();
 			if (friend.friendpictureurl != null)
 				StartCoroutine(fetchPicture( friend.friendpictureurl ));
+			else if (friendavatar.renderer != null && friendavatar.renderer.material != null)
+				friendavatar.renderer.material.mainTexture = null;
 		}
 
 		private void Start()
@@ -58,6 +62,7 @@ namespace norletia.unity.facebook
 			
 			if (friendavatar.renderer != null && friendavatar.renderer.material != null)
 				friendavatar.renderer.material.mainTexture = www.texture;
+			www.Dispose();
 		}
 
 

@@ -364,10 +364,10 @@ public class FBManager : MonoBehaviour {
     if(FB.IsLoggedIn) {
       this.sharelistener = listener;
 
-      WWW localfile = new WWW("file://" + _filename);
+      byte[] localfile = System.IO.File.ReadAllBytes(_filename);
 
       WWWForm form = new WWWForm();
-      form.AddBinaryData("image",localfile.bytes);
+      form.AddBinaryData("image",localfile);
       form.AddField("caption",_text);
 
       FB.API("me/photos",HttpMethod.POST,onShareResult,form);

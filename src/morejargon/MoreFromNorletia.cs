@@ -31,7 +31,7 @@ namespace norletia.unity.morejargon
 				puzzle.bundleid = jsonobject.GetField("bundleid").str;
 				puzzle.website = jsonobject.GetField("website").str;
 			}
-			catch (UnityException e) {
+			catch (Exception e) {
 				Debug.Log (e);
 			}
 			
@@ -132,7 +132,7 @@ namespace norletia.unity.morejargon
 					games = MoreNorletiaGames.parse(jsonobject);
 					
 				}
-				catch (UnityException e) {
+				catch (Exception e) {
 					Debug.Log (e);
 				}
 			}

@@ -225,6 +225,8 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
 
+        public void StopAllCoroutines() { Host.StopCoroutines(this); }
+
         public void Invoke(string method, float time) { Host.invokes.Add(new Host.Invocation(this, method, Time.time + time)); }
     }
 
